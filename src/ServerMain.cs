@@ -69,29 +69,31 @@ namespace BeginServer
                 {
                     for (int i = 0; i < process.Length; i++)
                     {
+                        Process server = process[i];
                         // A null slot marks a server closed from the menu; it is reported but not
                         // restarted here, and the log line is rewritten every five seconds while
                         // it stays null.
-                        if (process[i] == null)
+                        if (server == null)
                         {
                             Console.SetCursorPosition((i % 2) * (20 + 18) + 10, 4 + (i / 2) * 11);
                             Console.WriteLine("服务器已关闭          ");
                             dl.WriteLog(DateTime.Now.ToLongTimeString() + ":第" + i + "个服务器重新启动", true);
                             dl.Flush();
                         }
-                        else if (process[i].HasExited)
+                        else if (server.HasExited)
                         {
+                            server.Dispose();
                             ProcessStart(i);
                             Console.SetCursorPosition((i % 2) * (20 + 18) + 10, 4 + (i / 2) * 11);
                             Console.WriteLine("服务器重启中          ");
                         }
                         else if (PBB.ConsoleHelp.ConsoleHelp.show)
                         {
-                            process[i].StandardInput.WriteLine("");
+                            server.StandardInput.WriteLine("");
                             for (int j = 0; j < 7; j++)
                             {
                                 Console.SetCursorPosition((i % 2) * (20 + 18) + 10, j + 4 + (i / 2) * 11);
-                                Console.WriteLine(process[i].StandardOutput.ReadLine());
+                                Console.WriteLine(server.StandardOutput.ReadLine());
                             }
                         }
                     }
@@ -251,7 +253,7 @@ namespace BeginServer
                     MessageBox.Show(aname + "路径类名无效，或者tcp和udp端口不能都为零");
                 }
                 else
-                    allSetting.Add(string.Format("{0} {1} {2} {3} {4} {5} {6} {7} {8} {9}",
+                    allSetting.Add(string.Format("{0} \"{1}\" \"{2}\" {3} {4} {5} {6} {7} {8} {9}",
                         aname,
                         path,
                         className, tcpport, poolnum, recbuff, udpport, udprec, bigsendbuff, bigrecbuff

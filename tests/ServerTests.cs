@@ -23,7 +23,7 @@ namespace BeginServer.Tests
             {
                 MethodInfo getSetting = Assembly.Load("BeginServer").GetType("BeginServer.ServerMain")
                     .GetMethod("GetSetting", BindingFlags.NonPublic | BindingFlags.Static);
-                Assert.Equal(new[] { "A Game.dll Game.Main 9001 0 0 0 0 0 8", "B Udp.dll Udp.Main 0 5 0 9002 0 0 16" },
+                Assert.Equal(new[] { "A \"Game.dll\" \"Game.Main\" 9001 0 0 0 0 0 8", "B \"Udp.dll\" \"Udp.Main\" 0 5 0 9002 0 0 16" },
                     (string[])getSetting.Invoke(null, null));
             }
             finally { Environment.CurrentDirectory = old; }
