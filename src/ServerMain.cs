@@ -57,8 +57,7 @@ namespace BeginServer
            
             for (int i = 1; i < setting.Length / 2 + 1; i++)
             {
-                int dis = i * 11;
-                cd.DrawLine(1, dis, DirectionEnum.Horizontal, '◇', ConsoleColor.Green);
+                cd.DrawLine(1, i * 11, DirectionEnum.Horizontal, '◇', ConsoleColor.Green);
             }
             // Gives the workers a moment to start before their output is first read.
             Thread.Sleep(1000);
